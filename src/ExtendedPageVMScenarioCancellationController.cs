@@ -1,0 +1,28 @@
+namespace SolmeTix.Extended.Core
+{
+    [RunsBeforeAll]
+    public class ExtendedPageVMScenarioCancellationController : FrameController<ExtendedPageVM>
+    {
+        protected override void Bind()
+        {
+            SubscribeOnPropertyChanged(Frame, nameof(Frame.Scenario), OnScenarioChanged);
+            // Run once at bind so a scenario already set before subscribing also gets its token.
+            OnScenarioChanged();
+        }
+
+        void OnScenarioChanged()
+        {
+            var newScenario = Frame.Scenario;
+
+            if (newScenario == null)
+            {
+                // CTS may be null when nothing was started; then there is nothing to cancel.
+                CTS?.CancelSafety();
+            }
+            else
+            {
+                newScenario.Token = RecreateToken();
+            }
+        }
+    }
+}
