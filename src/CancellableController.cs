@@ -1,6 +1,7 @@
 namespace SolmeTix.Extended.Core
 {
     using SolmeTix.Presentation;
+    using SolmeTix.SystemExtentions;
     using System.Threading;
 
     public abstract class CancellableController<T>

@@ -10,6 +10,7 @@
  */
 using System;
 using System.Collections.Generic;
+using SolmeTix.SystemExtentions;
 
 namespace SolmeTix.Extended.Core
 {

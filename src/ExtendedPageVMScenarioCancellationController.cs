@@ -1,7 +1,10 @@
 namespace SolmeTix.Extended.Core
 {
+    using SolmeTix.Presentation;
+    using SolmeTix.SystemExtentions;
+
     [RunsBeforeAll]
-    public class ExtendedPageVMScenarioCancellationController : FrameController<ExtendedPageVM>
+    public class ExtendedPageVMScenarioCancellationController : CancellableController<ExtendedPageVM>
     {
         protected override void Bind()
         {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using SolmeTix.SystemExtensions.Domain;
+using SolmeTix.SystemExtentions;
 using System.Threading.Tasks;
 using System.Diagnostics.CodeAnalysis;
 using Newtonsoft.Json;

@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
+using SolmeTix.SystemExtentions;
 
 namespace SolmeTix.Extended.Core
 {
@@ -110,6 +111,15 @@ namespace SolmeTix.Extended.Core
                     ms.Dispose();
                 }
             }
+        }
+
+        /// <summary>
+        /// Saves a DataAwaiter in the bundle as a serialized object, so a page reads it back with
+        /// GetBinarySerializedObject&lt;DataAwaiter&gt;.
+        /// </summary>
+        public static void SetAwaiter(this IPageVMBundle bundle, DataAwaiter awaiter, string key)
+        {
+            bundle.SetBinarySerializedObject(awaiter, key);
         }
 
         /// <summary>
