@@ -41,6 +41,12 @@ namespace SolmeTix.Extended.Core
         DataAwaiter _parent;
 
         /// <summary>
+        /// What a ThenShow step shows with, kept on its node so the step captures nothing.
+        /// </summary>
+        NavigationManagerType _managerType;
+        NavParams _navParameters;
+
+        /// <summary>
         /// Not serialized, so a serialized copy of the chain loses it; later steps get their page
         /// from the pageVM passed to Complete instead.
         /// </summary>
@@ -288,11 +294,16 @@ namespace SolmeTix.Extended.Core
         /// </summary>
         public DataAwaiter ThenShow<VM>(NavigationManagerType managerType, NavParams navParameters = NavParams.AddToBackStack) where VM : ExtendedPageVM, new()
         {
-            return Then((ExtendedPageVM frame, DataAwaiter dataAwaiter) =>
+            var next = Then((ExtendedPageVM frame, DataAwaiter dataAwaiter) =>
             {
-                var manager = managerType == NavigationManagerType.Global ? frame.GlobalNavigationManager : frame.NavigationManager;
-                dataAwaiter.Show<VM>(manager, navParameters);
+                var manager = dataAwaiter._managerType == NavigationManagerType.Global ? frame.GlobalNavigationManager : frame.NavigationManager;
+                dataAwaiter.Show<VM>(manager, dataAwaiter._navParameters);
             });
+
+            next._managerType = managerType;
+            next._navParameters = navParameters;
+
+            return next;
         }
 
         /// <summary>

@@ -45,6 +45,12 @@ namespace SolmeTix.Extended.Core
 		[field: NonSerialized]
 		CancellationToken _token;
 
+		[field: NonSerialized]
+		INavigationManager _navigationManager;
+
+		[field: NonSerialized]
+		Action<ExtendedPageVM, IPageVMBundle> _completion;
+
 		/// <summary>
 		/// Gets the results of this specific Scenario
 		/// </summary>
@@ -1126,7 +1132,7 @@ namespace SolmeTix.Extended.Core
 		{
 			var next = Then((frame, scenario) =>
 				{
-					scenario.ShowWithParameters<VM>(frame.GlobalNavigationManager, scenario._bundleParameters, scenario._navParameters, scenario._transitionStyle);
+					scenario.ShowDialogWithParameters<VM>(frame.GlobalNavigationManager, scenario._bundleParameters);
 				});
 
 			next._bundleParameters = values;
@@ -1198,11 +1204,13 @@ namespace SolmeTix.Extended.Core
 		{
 			var next = Then((frame, scenario) =>
 				{
-					scenario.GoBackToRootAndShow<VM>(navigationManager, scenario._addToBackStack, scenario._transitionStyle, completion);
+					scenario.GoBackToRootAndShow<VM>(scenario._navigationManager, scenario._addToBackStack, scenario._transitionStyle, scenario._completion);
 				});
 
 			next._addToBackStack = addToBackStack;
 			next._transitionStyle = style;
+			next._navigationManager = navigationManager;
+			next._completion = completion;
 
 			return next;
 		}

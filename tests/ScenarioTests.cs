@@ -6,10 +6,6 @@ using SolmeTix.Extended.Core;
 using SolmeTix.Platform;
 using Xunit;
 
-public class HomePage : ExtendedPageVM
-{
-}
-
 public class ScenarioTests
 {
     static IReadOnlyDictionary<string, object> RunToEnd(Scenario scenario)
