@@ -389,7 +389,7 @@ namespace SolmeTix.Extended.Core
 
 		internal Scenario(Dictionary<string, object> data, Action<ExtendedPageVM, Scenario> start = null)
 		{
-			_data = data;
+			_data = data == null ? null : new Dictionary<string, object>(data);
 			_start = start;
 		}
 
