@@ -15,7 +15,7 @@ namespace SolmeTix.Extended.Core
         Scenario _scenario;
 
         /// <summary>
-        /// Requested view extensions by type; null until the view attaches one.
+        /// Requested view extensions by type; each is null until the view attaches it.
         /// </summary>
         readonly Dictionary<Type, object> _extensions = new Dictionary<Type, object>();
 

@@ -73,23 +73,10 @@ namespace SolmeTix.Presentation
     }
 
     /// <summary>
-    /// A frame controller that also holds the view showing the frame.
+    /// A frame controller for a frame that a view of type VIEW shows.
     /// </summary>
     public abstract class BindingController<VIEW, FRAME> : FrameController<FRAME>
         where VIEW : class
     {
-        public VIEW View { get; private set; }
-
-        public void Attach(VIEW view, FRAME frame)
-        {
-            View = view;
-            Attach(frame);
-        }
-
-        protected override void Unbind()
-        {
-            base.Unbind();
-            View = null;
-        }
     }
 }

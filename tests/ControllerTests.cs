@@ -27,7 +27,7 @@ public class ControllerTests
         Assert.True(second.IsCancellationRequested);
 
         var view = new ViewController();
-        view.Attach(new object(), new HomePage());
+        view.Attach(new HomePage());
         first = view.NewToken();
         second = view.NewToken();
         Assert.True(first.IsCancellationRequested);
@@ -42,7 +42,7 @@ public class ControllerTests
         controller.Attach(new HomePage());
         controller.Detach();
         var view = new ViewController();
-        view.Attach(new object(), new HomePage());
+        view.Attach(new HomePage());
         view.Detach();
     }
 
