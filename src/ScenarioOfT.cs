@@ -12,7 +12,7 @@ namespace SolmeTix.Extended.Core
     {
         private Action<T, Scenario> _genericStart;
 
-        internal Scenario(Dictionary<string, object> data, Action<T, Scenario> start = null) : base(data, (Action<ExtendedPageVM, Scenario>)null)
+        internal Scenario(Dictionary<string, object> data, Action<T, Scenario> start = null) : base(data, null)
         {
             _genericStart = start;
         }
