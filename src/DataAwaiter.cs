@@ -94,9 +94,9 @@ namespace SolmeTix.Extended.Core
         /// Value-only node used by Then(values). It has no start action, page or parent, and its
         /// results dictionary is the caller's own instance, so later merges write into it.
         /// </summary>
-        DataAwaiter(Dictionary<string, object> fakeResults)
+        DataAwaiter(Dictionary<string, object> values)
         {
-            _results = fakeResults;
+            _results = values;
         }
 
         /// <summary>
@@ -104,7 +104,7 @@ namespace SolmeTix.Extended.Core
         /// into _next and starts _next on the main thread with the page passed to Complete; a node
         /// from Then(values) has no start action, so Start does nothing for it.
         /// </summary>
-        void StartNext(ExtendedPageVM pageVM, DataAwaiter aw, Dictionary<string, object> results)
+        void StartNext(ExtendedPageVM pageVM, DataAwaiter awaiter, Dictionary<string, object> results)
         {
             var next = _next;
             next.SaveResults(results);

@@ -65,11 +65,11 @@ namespace SolmeTix.Extended.Core
         /// Save scenario in PageVM bundle. The scenario is serialized as byte array.
         /// </summary>
         /// <param name="bundle"></param>
-        /// <param name="awaiter"></param>
+        /// <param name="scenario"></param>
         /// <param name="key"></param>
-        public static void SetScenario(this IPageVMBundle bundle, Scenario awaiter, string key = "@Scenario")
+        public static void SetScenario(this IPageVMBundle bundle, Scenario scenario, string key = Scenario.DefaultScenarioKey)
         {
-            bundle.SetByteArray(key, awaiter.ToBytes());
+            bundle.SetByteArray(key, scenario.ToBytes());
         }
 
         /// <summary>
@@ -78,7 +78,7 @@ namespace SolmeTix.Extended.Core
         /// <param name="bundle"></param>
         /// <param name="key"></param>
         /// <returns></returns>
-        public static Scenario GetScenario(this IPageVMBundle bundle, string key = "@Scenario")
+        public static Scenario GetScenario(this IPageVMBundle bundle, string key = Scenario.DefaultScenarioKey)
         {
             return FromBytes(bundle.GetByteArray(key, null));
         }
